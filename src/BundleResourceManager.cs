@@ -33,3 +33,8 @@ public class BundleTextureInfo
     public Material Material;
     public List<string> ItemsRegistryIds;
 }
+
+/// <summary>
+/// The scene object that downloads the asset bundles described above.
+/// </summary>
+public class BundleResourceManager : MonoBehaviour { }

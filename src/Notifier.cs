@@ -388,7 +388,7 @@ public class NotifRegion {
       if (n.ix + dist + n.window_width_px <= m.screen_width_px) return true;
     }
     if (achor == Achor.Right) {
-      if (n.iy - dist >= 0f) return true;
+      if (n.ix - dist >= 0f) return true;
     }
     return false;
   }
