@@ -382,7 +382,7 @@ public class NotifRegion {
       if (n.iy + dist + n.window_height_px <= m.screen_height_px) return true;
     }
     if (achor == Achor.Center) {
-      if (n.iy + dist + n.window_height_px <= m.screen_height_px / 2f) return true;
+      if (n.iy + dist + n.window_height_px <= m.screen_height_px) return true;
     }
     if (achor == Achor.Left) {
       if (n.ix + dist + n.window_width_px <= m.screen_width_px) return true;

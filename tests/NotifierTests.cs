@@ -107,19 +107,24 @@ public class NotifierTests {
     Assert.Equal(shown, Boxes().Count);
   }
 
-  [Fact]
-  public void RightFillStacksLeftwardOnAWideShortScreen() {
+  [Theory]
+  [InlineData(Achor.Right)]  // stacks leftward
+  [InlineData(Achor.Center)] // stacks downward from mid-screen
+  public void FillStacksTheSecondNextToTheFirstOnAWideShortScreen(Achor achor) {
     Screen.width = 2000;
     Screen.height = 300;
-    notifier.Default.achor = Achor.Right;
+    notifier.Default.achor = achor;
     notifier.Default.delivery = Delivery.Fill;
     notifier.Default.yPos = "0";
     notifier.Notify("one");
     notifier.Notify("two");
     Run(1);
-    List<Rect> boxes = Boxes().OrderBy(b => b.x).ToList();
+    List<Rect> boxes = Boxes().OrderBy(b => b.x + b.y).ToList();
     Assert.Equal(2, boxes.Count);
-    Assert.Equal(boxes[0].x + boxes[0].width, boxes[1].x, 2);
+    if (achor == Achor.Right)
+      Assert.Equal(boxes[0].x + boxes[0].width, boxes[1].x, 2);
+    else
+      Assert.Equal(boxes[0].y + boxes[0].height, boxes[1].y, 2);
   }
 
   [Fact]
