@@ -853,8 +853,8 @@ public class Notifier : MonoBehaviour {
     int defaultDepth = GUI.depth;
     try {
 		foreach (NotifRegion r in regions.Values) {
-			foreach (Notification g in r.visible) {
-        NotificationClass n_class = g.clazz;
+			foreach (Notification n in r.visible) {
+        NotificationClass n_class = n.clazz;
         GUISkin skin = n_class.GetGUISkin();
         if (skin == null) { Debug.LogError("No Skin in Notification Class"); continue; }
 
@@ -863,8 +863,8 @@ public class Notifier : MonoBehaviour {
 				Style style = n_class.GetStyle();
 				GUIStyle s = skin.GetStyle(style.ToString());
 				Color c = GUI.color;
-				float cm = 1;
-        float fs = label.fontSize;
+				float alpha = 1;
+        int fs = label.fontSize;
 
 				// The inner finally restores the colour and label size for each notification. The
 				// outer finally restores the skin and depth even if drawing throws.
@@ -883,60 +883,58 @@ public class Notifier : MonoBehaviour {
 					Color ic = new Color(1f,1f,1f,1f);
 
 					if (bc.a == 0f || tc.a == 0f || ic.a == 0f) {
-						Debug.LogWarning("Notification (" + g.classId + ") color alpha is 0, and therefore will not be visible");
+						Debug.LogWarning("Notification (" + n.classId + ") color alpha is 0, and therefore will not be visible");
 					}
 
 					Fade fadeIn = n_class.GetFadeIn();
 					if (fadeIn == Fade.Fade) {
-						if (g._time < tt) {
+						if (n._time < tt) {
               // Alpha ramps from 0 to 1 over the first transition time, and back down to 0 over
               // the last.
-              float y = Mathf.InverseLerp(0f, tt, g._time);
-              cm = y;
+              alpha = Mathf.InverseLerp(0f, tt, n._time);
 						}
 					}
 
-					if (g._time > tt + dt) {
+					if (n._time > tt + dt) {
             float ft_time = tt + dt;
 						if (n_class.GetFadeOut() == Fade.Fade) {
-              float l = Mathf.InverseLerp(ft_time, ft_time + tt, g._time);
-							cm = 1f - l;
+							alpha = 1f - Mathf.InverseLerp(ft_time, ft_time + tt, n._time);
 						}
 					}
 
-					bc.a = bc.a * cm;
+					bc.a = bc.a * alpha;
 					GUI.color = bc;
           // The box is drawn as a button so that clicks anywhere on it reach onClick.
-          bool on_click = GUI.Button(new Rect(g._x, g._y, g.window_width_px, g.window_height_px), string.Empty, s);
-          if (on_click && g.onClick != null) {
+          bool on_click = GUI.Button(new Rect(n._x, n._y, n.window_width_px, n.window_height_px), string.Empty, s);
+          if (on_click && n.onClick != null) {
             try {
-              g.onClick(g);
+              n.onClick(n);
             } catch (Exception e) {
               Debug.LogException(e);
             }
           }
 
-          label.fontSize = (int)g.fontSize;
-          float unityfontsize = g.fontSize / 100f;
-          string ss = g.parsedMessage.Adjust(cm, unityfontsize);
+          label.fontSize = (int)n.fontSize;
+          float unityfontsize = n.fontSize / 100f;
+          string ss = n.parsedMessage.Adjust(alpha, unityfontsize);
 
-					tc.a = tc.a * cm;
+					tc.a = tc.a * alpha;
 					GUI.color = tc;
           GUIContent labelContent = new GUIContent(ss);
-          GUI.Label(new Rect((int)(g._x + g.padding_px + g.icon_wid_px_w_pad),
-              (int)(g._y + g.padding_px),
-              (int)g.text_width_px, (int)g.text_height_px),
+          GUI.Label(new Rect((int)(n._x + n.padding_px + n.icon_wid_px_w_pad),
+              (int)(n._y + n.padding_px),
+              (int)n.text_width_px, (int)n.text_height_px),
               labelContent, label);
 
 					if (hasIcon) {
-						ic.a = ic.a * cm;
+						ic.a = ic.a * alpha;
 						GUI.color = ic;
-						GUI.DrawTexture(new Rect(g._x + g.padding_px,
-								g._y + g.padding_px,
-								g.icon_dim_px, g.icon_dim_px), icon);
+						GUI.DrawTexture(new Rect(n._x + n.padding_px,
+								n._y + n.padding_px,
+								n.icon_dim_px, n.icon_dim_px), icon);
 					}
 				} finally {
-          label.fontSize = (int)fs;
+          label.fontSize = fs;
 					GUI.color = c;
 				}
 			}
