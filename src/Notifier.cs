@@ -260,7 +260,7 @@ public class NotifRegion {
   /// </summary>
   public int HasRoomFor(Notification n, Metrics m,out LinkedListNode<Notification> addAfter) {
     Delivery d = n.clazz.GetDelivery();
-    addAfter = null; // only used for fillin in, bu needs to be present for  all cases
+    addAfter = null; // only used for filling in, but needs to be present for all cases
 
 	  if(d == Delivery.Queue) {
 		  // Queue delivery shows one notification at a time, so any visible notification blocks
@@ -268,7 +268,7 @@ public class NotifRegion {
 		  if(visible.Count > 0)
 			  return 0;
 	    else
-		    return 1; // Ready for delivery, will theoretically go onto the screen at any time
+		    return HasRoomForMask.HasSpace; // Ready for delivery, will theoretically go onto the screen at any time
 	  }
 
     if (visible.Count == 0) {
