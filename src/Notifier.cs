@@ -378,10 +378,7 @@ public class NotifRegion {
     if (achor == Achor.Bottom || achor == Achor.BottomLeft || achor == Achor.BottomRight) {
       if (n.iy - dist >= 0f) return true;
     }
-    if (achor == Achor.TopLeft || achor == Achor.Top || achor == Achor.TopRight) {
-      if (n.iy + dist + n.window_height_px <= m.screen_height_px) return true;
-    }
-    if (achor == Achor.Center) {
+    if (achor == Achor.TopLeft || achor == Achor.Top || achor == Achor.TopRight || achor == Achor.Center) {
       if (n.iy + dist + n.window_height_px <= m.screen_height_px) return true;
     }
     if (achor == Achor.Left) {
